@@ -47,8 +47,9 @@ namespace KSlIncoaBD
 
         #region IAppServer Members
         /// <summary>
-        /// Retries once after a dropped channel or a timeout. The retry sits inside a catch block,
-        /// so a second failure escapes unwrapped instead of being turned into a COMException.
+        /// Retries once after a dropped channel. The retry sits inside a catch block, so a second
+        /// failure escapes unwrapped instead of being turned into a COMException. A timeout is
+        /// reported with the inactivity message, as the service may already have applied the delta.
         /// </summary>
         public object AS_ApplyUpdates(string ProviderName, object Delta, int MaxErrors, out int ErrorCount, ref object OwnerData)
         {
@@ -80,15 +81,9 @@ namespace KSlIncoaBD
                 else
                     return retryResult;
             }
-            catch (TimeoutException)
+            catch (TimeoutException e)
             {
-                InicializaServer();
-                object timeoutResult;
-                timeoutResult = com.AS_ApplyUpdates(ProviderName, Delta, MaxErrors, out ErrorCount, ref OwnerData);
-                if (timeoutResult == null)
-                    return DBNull.Value;
-                else
-                    return timeoutResult;
+                throw new COMException(e.GetType().FullName + Message);
             }
             catch (Exception e)
             {
@@ -285,7 +280,7 @@ namespace KSlIncoaBD
 
         #region Servidor virtual por Set_Appserver y Metodos de links
         /// <summary>
-        /// Replaces the channel without closing the previous one. The two values are kept so
+        /// Aborts the previous channel and replaces it. The two values are kept so
         /// InicializaServer can rebuild the same connection later.
         /// </summary>
         public void Set_Appserver(string valueA, string valueB)
@@ -293,6 +288,8 @@ namespace KSlIncoaBD
             g_valueA = valueA;
             g_valueB = valueB;
 
+            if (com != null)
+                ((IClientChannel)com).Abort();
             var virtualKSlIncoa = new KactusDiscovery.ServiceWrapper<IKSlIncoaWCF>(valueA, valueB);
             com = virtualKSlIncoa.Channel;
         }
@@ -491,8 +488,9 @@ namespace KSlIncoaBD
 
 
         /// <summary>
-        /// Retries once after a dropped channel or timeout. A failure on that second try leaves
-        /// this method unwrapped.
+        /// Retries once after a dropped channel. A failure on that second try leaves this method
+        /// unwrapped. A timeout is reported with the inactivity message, as the service may still
+        /// be running the statement.
         /// </summary>
         public int EjecutarSQL(object pDataIN, out object pDataOUT, out string pStError)
         {
@@ -515,13 +513,9 @@ namespace KSlIncoaBD
                 pDataOUT = DataOUT;
                 return pintRes;
             }
-            catch (TimeoutException )
+            catch (TimeoutException e)
             {
-                InicializaServer();
-                object[] DataIN = (object[])pDataIN;
-                int pintRes = com.EjecutarSQL(DataIN, out object[] DataOUT, out pStError);
-                pDataOUT = DataOUT;
-                return pintRes;
+                throw new COMException(e.GetType().FullName + "  " + Message);
             }
             catch (Exception e)
             {
