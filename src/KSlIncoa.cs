@@ -290,8 +290,7 @@ namespace KSlIncoaBD
 
             if (com != null)
                 ((IClientChannel)com).Abort();
-            var virtualKSlIncoa = new KactusDiscovery.ServiceWrapper<IKSlIncoaWCF>(valueA, valueB);
-            com = virtualKSlIncoa.Channel;
+            com = new KactusDiscovery.ServiceWrapper<IKSlIncoaWCF>(valueA, valueB).Channel;
         }
 
         public int ProgramLogin(object p_data_in, out object p_data_out, out string p_txtError)
@@ -440,8 +439,7 @@ namespace KSlIncoaBD
             try
             {
                 object[] pareIN = (object[])pDataIN;
-                int piEstado = com.GenerarRMT(pareIN);
-                return piEstado;
+                return com.GenerarRMT(pareIN);
             }
             catch (FaultException e)
             {
