@@ -4,7 +4,7 @@ using Xunit;
 
 namespace KSlIncoaBD.Tests
 {
-    // The conversions and error paths that the jobs rest on.
+    // The conversions and error paths that the operations rest on.
     public class RuleTests : ServerTest
     {
         [Fact]

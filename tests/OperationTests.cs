@@ -5,8 +5,8 @@ using Xunit;
 
 namespace KSlIncoaBD.Tests
 {
-    // One test a job of ../shared/JOBS.md, each through KSlIncoa as a COM client calls it.
-    public class JobTests : ServerTest
+    // One test for each operation KSlIncoa offers, each called as a COM client calls it.
+    public class OperationTests : ServerTest
     {
         [Fact]
         public void SetAppserverConnectsAndAServiceFaultKeepsItsText()
